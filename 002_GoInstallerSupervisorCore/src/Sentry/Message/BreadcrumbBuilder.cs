@@ -1,0 +1,36 @@
+using Newtonsoft.Json.Linq;
+
+namespace Go.Installer.Supervisor.Core.Sentry.Message
+{
+    /// <summary>
+    /// One breadcrumb JSON entry. Setting a field twice throws, since JObject.Add rejects
+    /// duplicates.
+    /// </summary>
+    public class BreadcrumbBuilder
+    {
+        private readonly JObject json = new JObject();
+
+        public BreadcrumbBuilder Timestamp(long value)
+        {
+            json.Add(new JProperty("timestamp", value));
+            return this;
+        }
+
+        public BreadcrumbBuilder Category(string value)
+        {
+            json.Add(new JProperty("category", value));
+            return this;
+        }
+
+        public BreadcrumbBuilder Message(string message)
+        {
+            json.Add(new JProperty("message", message));
+            return this;
+        }
+
+        public JObject Json()
+        {
+            return json;
+        }
+    }
+}

@@ -1,0 +1,33 @@
+using Newtonsoft.Json.Linq;
+
+namespace Go.Installer.Supervisor.Core.Sentry.Message
+{
+	/// <summary>
+	/// One exception entry. Null type or value becomes "n/a", and each field may be set only once.
+	/// </summary>
+	public class ExceptionBuilder
+	{
+		private readonly JObject json = new JObject();
+
+		public JObject Json()
+		{
+			return json;
+		}
+
+		public ExceptionBuilder Type(string value)
+		{
+			return Append("type", value);
+		}
+
+		public ExceptionBuilder Value(string value)
+		{
+			return Append("value", value);
+		}
+
+		private ExceptionBuilder Append(string prop, object value)
+		{
+			json.Add(prop, JToken.FromObject(value ?? "n/a"));
+			return this;
+		}
+	}
+}

@@ -1,0 +1,15 @@
+using Go.Installer.Supervisor.Core;
+
+namespace Go.Installer.Supervisor.Net40
+{
+    class InstallerSupervisor
+    {
+        /// <summary>
+        /// Kept apart from Main so the Core assembly loads only after the resolver is registered.
+        /// </summary>
+        public static void Start()
+        {
+            Go.Installer.Supervisor.Core.Supervisor.Start();
+        }
+    }
+}
