@@ -342,6 +342,23 @@ namespace Go.Utils.Extensions
 #endregion
 
 #region ENUM
+namespace Go.Utils.Attributes
+{
+    /// <summary>
+    /// Text of an enum value, read back through EnumExtensions.GetStringValue.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class StringValueAttribute : Attribute
+    {
+        public StringValueAttribute(string value)
+        {
+            StringValue = value;
+        }
+
+        public string StringValue { get; }
+    }
+}
+
 namespace Go.Utils.Extensions
 {
     public static class EnumExtensions
@@ -462,12 +479,44 @@ namespace Go.Utils.Dispatchers
 #region NOTIFICATION
 namespace Go.Utils.Notifications
 {
+    using global::System.Windows.Forms;
+
     public interface INotifier
     {
         void ShowError(string message, string title = "Error");
         void ShowWarning(string message, string title = "Warning");
         void ShowInfo(string message, string title = "Information");
         bool ShowPrompt(string message, string title = "Attention");
+    }
+
+    public class DialogNotifier : INotifier
+    {
+        public static DialogNotifier Instance { get; } = new DialogNotifier();
+
+        public void ShowError(string message, string title = "Error")
+        {
+            Show(message, title, MessageBoxIcon.Error);
+        }
+
+        public void ShowWarning(string message, string title = "Warning")
+        {
+            Show(message, title, MessageBoxIcon.Warning);
+        }
+
+        public void ShowInfo(string message, string title = "Information")
+        {
+            Show(message, title, MessageBoxIcon.Information);
+        }
+
+        public bool ShowPrompt(string message, string title = "Attention")
+        {
+            return MessageBox.Show(message, title, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes;
+        }
+
+        private static void Show(string message, string title, MessageBoxIcon icon)
+        {
+            MessageBox.Show(message, title, MessageBoxButtons.OK, icon);
+        }
     }
 }
 #endregion

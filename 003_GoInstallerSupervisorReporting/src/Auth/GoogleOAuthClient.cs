@@ -18,8 +18,8 @@ namespace Go.Installer.Supervisor.Reporting.Auth
             var responseJson = (string)null;
 
             new PolicyDispatcher()
-            .Retry(amount: 3)
-            .WaitBeforeRetry(time: TimeSpan.FromMilliseconds(250))
+            .Retry(3)
+            .WaitBeforeRetry(TimeSpan.FromMilliseconds(250))
             .Execute(() =>
             {
                 using (var webClient = new WebClient())

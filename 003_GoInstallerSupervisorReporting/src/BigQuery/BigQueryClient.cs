@@ -41,8 +41,8 @@ namespace Go.Installer.Supervisor.Reporting.BigQuery
 
             // Retries resend the same token, which stays valid for the JWT's lifetime.
             new PolicyDispatcher()
-            .Retry(amount: 3)
-            .WaitBeforeRetry(time: TimeSpan.FromMilliseconds(250))
+            .Retry(3)
+            .WaitBeforeRetry(TimeSpan.FromMilliseconds(250))
             .Execute(() =>
             {
                 using (var webClient = new WebClient())
