@@ -9,6 +9,7 @@ namespace Go.Installer.Supervisor.Net40
         /// </summary>
         public static void Start()
         {
+            log4net.Config.XmlConfigurator.Configure();
             Go.Installer.Supervisor.Core.Supervisor.Start();
         }
     }
