@@ -5,13 +5,14 @@ using System.Linq;
 using Go.Installer.Supervisor.Core.Installation;
 using Go.Installer.Supervisor.Core.Requirements;
 using Go.Installer.Supervisor.Core.Sentry;
+using Go.Installer.Supervisor.Reporting;
 
 namespace Go.Tests
 {
     /// <summary>
     /// Machine facts that a test sets, and the files it pretends to hold.
     /// </summary>
-    internal class FakeMachine : IExternalDependencies, ISentryExternalDependencies, ISystemRequirementsProvider
+    internal class FakeMachine : IExternalDependencies, ISentryExternalDependencies, ISystemRequirementsProvider, IPerformanceProvider
     {
         public Dictionary<string, string[]> Files = new Dictionary<string, string[]>();
         public List<string> Downloads = new List<string>();
@@ -37,6 +38,7 @@ namespace Go.Tests
         public bool IsAppInstalled(string appName) => appName == InstalledApp;
         public bool IsOfflineInstallation() => false;
         public string GetMacAddress() => MacAddress;
+        public string GetOSName() => "Microsoft Windows 10 Pro";
         public ScreenResolution[] GetScreenResolutions() => Screens;
         public int? GetDotNet45orLaterRegistryRelease() => DotNetRelease;
         public ulong GetProgramFilesDriveFreeSpaceBytes() => FreeBytes;

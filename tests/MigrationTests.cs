@@ -70,6 +70,7 @@ namespace Go.Tests
             GoWinCache("alice", "alice.dat", new DateTime(2020, 1, 2));
             Directory.CreateDirectory(Path.GetDirectoryName(Cache));
             File.WriteAllText(Cache, "a file where the cache folder should be");
+            Registry.CurrentUser.DeleteSubKeyTree(@"SOFTWARE\SyleLix", false);
             var goWin = new UserRepository();
             goWin.Save("StartUrl", "https://gowin.example/");
             goWin.Save("XPoint", "120");

@@ -4,6 +4,8 @@ using Go.Installer.Supervisor.Core.Installation;
 using Go.Installer.Supervisor.Core.Providers;
 using Go.Installer.Supervisor.Core.Requirements;
 using Go.Installer.Supervisor.Core.Sentry;
+using Go.Installer.Supervisor.Reporting;
+using Go.Installer.Supervisor.Reporting.Constants;
 using Go.Utils.System;
 using log4net;
 using System;
@@ -68,6 +70,7 @@ namespace Go.Installer.Supervisor.Core
 
 				// Logs are read before the result is checked, but only the error path sends them.
 				var content = GetLogContent(installer);
+				SendTimeSpans(dependencies, sentryProvider, result, FindBootstrapperLogLines(content));
 				// A cancelled run rolls back and returns early. Success cleans up and returns.
 				// Only an error falls through to report the logs and reach the Rollback below.
 				if (result.IsCancelled)
@@ -127,6 +130,29 @@ namespace Go.Installer.Supervisor.Core
 			// Picks the log whose first line names both Burn and Go_Light_Installer. It is null
 			// when none matches or when content is null.
 			return logContent.Values.FirstOrDefault(l => l.Any() && l.First().Contains("Burn") && l.First().Contains("Go_Light_Installer"));
+		}
+
+		/// <summary>
+		/// Reports the bootstrapper log's time spans to BigQuery, or the result alone when there is
+		/// no log.
+		/// </summary>
+		private static void SendTimeSpans(IPerformanceProvider provider, ISentryProvider sentryProvider, InstallationResult result, IList<string> logLines)
+		{
+			var monitor = new TimePerformanceMonitor(provider)
+				.InstallationType(sentryProvider.InstallationType)
+				.InstallationAction(sentryProvider.InstallationAction)
+				.InstallationSuccessful(!result.IsError && !result.IsCancelled)
+				.InstallationResultDescription(result.Description)
+				.Source(InstallationEventSource.Supervisor);
+
+			if (logLines == null)
+			{
+				monitor.SendAsync();
+			}
+			else
+			{
+				monitor.SendAsync(logLines);
+			}
 		}
 
 		private static string InfoMessage(ISentryProvider sentryProvider, string message)

@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.Net;
 using Go.Installer.Supervisor.Reporting.Models;
 using Go.Utils.Dispatchers;
@@ -9,6 +10,11 @@ namespace Go.Installer.Supervisor.Reporting.Auth
     internal class GoogleOAuthClient
     {
         internal const string TOKEN_URL = "https://www.googleapis.com/oauth2/v4/token";
+
+        /// <summary>
+        /// The GoogleOAuthTokenUrl setting where set.
+        /// </summary>
+        private static string TokenUrl => ConfigurationManager.AppSettings["GoogleOAuthTokenUrl"] ?? TOKEN_URL;
 
         /// <summary>
         /// The JWT is posted as JSON; up to three retries with a 250 ms pause.
@@ -29,7 +35,7 @@ namespace Go.Installer.Supervisor.Reporting.Auth
                     var payload = new GoogleOAuthPayload(rsa256Jwt);
                     var payloadJson = JsonConvert.SerializeObject(payload);
 
-                    responseJson = webClient.UploadString(new Uri(TOKEN_URL), payloadJson);
+                    responseJson = webClient.UploadString(new Uri(TokenUrl), payloadJson);
                 }
             });
 

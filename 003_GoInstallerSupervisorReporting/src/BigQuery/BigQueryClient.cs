@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.Net;
 using Go.Installer.Supervisor.Reporting.Auth;
 using Go.Installer.Supervisor.Reporting.Models;
@@ -13,6 +14,11 @@ namespace Go.Installer.Supervisor.Reporting.BigQuery
     internal class BigQueryClient
     {
         private const string BASE_URL = "https://bigquery.googleapis.com/bigquery/v2/";
+
+        /// <summary>
+        /// The BigQueryBaseUrl setting where set.
+        /// </summary>
+        private static string BaseUrl => ConfigurationManager.AppSettings["BigQueryBaseUrl"] ?? BASE_URL;
 
         private GoogleOAuthClient OAuthClient { get; set; }
         private Rsa256JwtGenerator JwtGenerator { get; set; }
@@ -37,7 +43,7 @@ namespace Go.Installer.Supervisor.Reporting.BigQuery
             var accessToken = GetAccessToken(jwt);
 
             // Dataset and table ids are inserted into the path as given, without escaping.
-            var url = BASE_URL + "projects/" + ProjectId + "/datasets/" + datasetId + "/tables/" + tableId + "/insertAll";
+            var url = BaseUrl + "projects/" + ProjectId + "/datasets/" + datasetId + "/tables/" + tableId + "/insertAll";
 
             // Retries resend the same token, which stays valid for the JWT's lifetime.
             new PolicyDispatcher()
