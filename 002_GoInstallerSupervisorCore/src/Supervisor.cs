@@ -68,7 +68,8 @@ namespace Go.Installer.Supervisor.Core
 
 				sentryClient.Send("info", InfoMessage(sentryProvider, result.Description), exitCode);
 
-				// Logs are read before the result is checked, but only the error path sends them.
+				// Logs are read before the result is checked. Every outcome reports their time spans,
+				// but only the error path sends them to Sentry.
 				var content = GetLogContent(installer);
 				SendTimeSpans(dependencies, sentryProvider, result, FindBootstrapperLogLines(content));
 				// A cancelled run rolls back and returns early. Success cleans up and returns.
