@@ -7,6 +7,7 @@ namespace Go.Installer.Supervisor.Net40
         /// <summary>
         /// Kept apart from Main so the Core assembly loads only after the resolver is registered.
         /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static void Start()
         {
             log4net.Config.XmlConfigurator.Configure();
