@@ -1,3 +1,5 @@
+using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Go.Installer.Supervisor.Reporting.BigQuery;
@@ -22,6 +24,24 @@ namespace Go.Tests
                 rows.Select(r => $"{r.InstallationProcessStage} {r.InstallationProcessStageDepth} {r.TimeSpan} {r.PackageFileName}"));
             Assert.All(rows, r => Assert.Equal("FAILURE", r.InstallationResult));
             Assert.Empty(new TimeSpanEventsBuilder().LogLines(new string[0]).Build());
+        }
+
+        [Fact]
+        public void CreatedAtIsAnIso8601UtcTimeWhateverTheCulture()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+            try
+            {
+                var createdAt = new TimeSpanEventsBuilder().LogLines(BurnLog).Build().First().CreatedAt;
+
+                var time = DateTime.ParseExact(createdAt, "yyyy-MM-ddTHH:mm:ss.fffZ", CultureInfo.InvariantCulture);
+                Assert.InRange(time, DateTime.UtcNow.AddMinutes(-1), DateTime.UtcNow);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Go.Installer.Supervisor.Reporting.Builders
 {
@@ -30,7 +31,7 @@ namespace Go.Installer.Supervisor.Reporting.Builders
         /// Captured when the builder is created, not when Build runs, so every row from one builder
         /// shares this time.
         /// </summary>
-        protected string createdAt = DateTime.UtcNow.ToString(Iso8601DateTimeFormat);
+        protected string createdAt = DateTime.UtcNow.ToString(Iso8601DateTimeFormat, CultureInfo.InvariantCulture);
 
         public abstract IEnumerable<T> Build();
 

@@ -1,5 +1,6 @@
 using Go.Installer.Supervisor.Reporting.Enums;
 using System;
+using System.Globalization;
 
 namespace Go.Installer.Supervisor.Reporting.Models
 {
@@ -59,9 +60,9 @@ namespace Go.Installer.Supervisor.Reporting.Models
         private DateTime GetTimestamp()
         {
             // Characters 12 to 30 of the prefix hold the date and time, for example "2020-01-31
-            // 13:45:10"; DateTime.TryParse uses the current culture.
+            // 13:45:10", read in the invariant culture.
             var formattedTimestamp = Content.Substring(12, 19);
-            return DateTime.TryParse(formattedTimestamp, out DateTime timestamp) ? timestamp : Defaults.Timestamp;
+            return DateTime.TryParse(formattedTimestamp, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime timestamp) ? timestamp : Defaults.Timestamp;
         }
 
         private string GetPackageName()
