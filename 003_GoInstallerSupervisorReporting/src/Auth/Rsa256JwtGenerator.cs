@@ -32,7 +32,11 @@ namespace Go.Installer.Supervisor.Reporting.Auth
         private static string CreateJwtSignature(string base64Header, string base64Payload, byte[] keyFile, string keyFilePassword, object hashAlg)
         {
             var jwtBuffer = base64Header + "." + base64Payload;
-            return Base64Encode(GetCryptoProvider(GetCertificate(keyFile, keyFilePassword)).SignData(GetUtf8Bytes(jwtBuffer), hashAlg));
+            using (var certificate = GetCertificate(keyFile, keyFilePassword))
+            using (var cryptoProvider = GetCryptoProvider(certificate))
+            {
+                return Base64Encode(cryptoProvider.SignData(GetUtf8Bytes(jwtBuffer), hashAlg));
+            }
         }
 
         private static RSACryptoServiceProvider GetCryptoProvider(X509Certificate2 cert)
