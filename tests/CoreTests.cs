@@ -132,7 +132,7 @@ namespace Go.Tests
 
             Assert.Equal("install", install.InstallationAction);
             Assert.Equal("update", update.InstallationAction);
-            Assert.Matches("^[a-z0-8]{4}-[a-z0-8]{4}-[a-z0-8]{4}$", Factory.NewSentryProvider(machine).UserId);
+            Assert.Matches("^[a-z0-9]{4}-[a-z0-9]{4}-[a-z0-9]{4}$", Factory.NewSentryProvider(machine).UserId);
         }
 
         [Fact]

@@ -1,6 +1,6 @@
 // Stand-in for the servers the supervisor talks to, which can't be had here: the light installer's
-// download server, Sentry, Google's token endpoint and BigQuery, in one HttpListener on port 80
-// (SentryDsn drops a DSN's port). It prints a line for each request and keeps each body it takes.
+// download server, Sentry, Google's token endpoint and BigQuery, in one HttpListener on port 80.
+// It prints a line for each request and keeps each body it takes.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -11,7 +11,7 @@ namespace Go.Installer.Supervisor.Core.Sentry
 			var path = GetPath(dsnAsUri);
 			var projectId = dsnAsUri.Segments.Last();
 
-			Uri = dsnAsUri.Scheme + "://" + dsnAsUri.Host + "/" + path + "api/" + projectId + "/store/";
+			Uri = dsnAsUri.Scheme + "://" + dsnAsUri.Authority + "/" + path + "api/" + projectId + "/store/";
 
 			// With no secret after the colon, SecretKey is null.
 			var values = dsnAsUri.UserInfo.Split(':');

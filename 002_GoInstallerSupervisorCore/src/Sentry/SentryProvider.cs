@@ -100,9 +100,8 @@ namespace Go.Installer.Supervisor.Core.Sentry
 			var stringBuilder = new StringBuilder();
 			for (var index = 0; index < UserIdSize; ++index)
 			{
-				// Random.Next(n - 1) never picks the last character, so '9' never appears.
 				stringBuilder.Append("abcdefghijklmnopqrstuvwxyz0123456789"[random.Next("abcdefghijklmnopqrstuvwxyz0123456789"
-					.Length - 1)]);
+					.Length)]);
 			}
 			return stringBuilder.ToString();
 		}
