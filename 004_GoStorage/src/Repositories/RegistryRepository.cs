@@ -13,8 +13,10 @@ namespace Go.Storage.Repositories
         /// </summary>
         public string GetStringValue(string name)
         {
-            var regSoftware = RootKey.OpenSubKey(GetFullProductKey());
-            return regSoftware?.GetValue(name) as string;
+            using (var regSoftware = RootKey.OpenSubKey(GetFullProductKey()))
+            {
+                return regSoftware?.GetValue(name) as string;
+            }
         }
 
         public void Save(string name, string value)
@@ -24,10 +26,16 @@ namespace Go.Storage.Repositories
             var regSoftware = RootKey.OpenSubKey(GetFullProductKey(), true);
             if (regSoftware == null)
             {
-                RootKey.OpenSubKey(@"SOFTWARE", true).CreateSubKey(GetProductKey());
+                using (var software = RootKey.OpenSubKey(@"SOFTWARE", true))
+                {
+                    software.CreateSubKey(GetProductKey()).Close();
+                }
                 regSoftware = RootKey.OpenSubKey(GetFullProductKey(), true);
             }
-            regSoftware.SetValue(name, value);
+            using (regSoftware)
+            {
+                regSoftware.SetValue(name, value);
+            }
         }
 
         private string GetProductKey()
