@@ -21,7 +21,7 @@ namespace Go.Installer.Supervisor.Reporting.BigQuery
 
         internal InsertAllBodyBuilder IgnoreUnknownValues(bool value)
         {
-            Add(InsertAllProperties.Body.IgnoreUnknowValues, value);
+            Add(InsertAllProperties.Body.IgnoreUnknownValues, value);
             return this;
         }
 

@@ -7,7 +7,7 @@ namespace Go.Installer.Supervisor.Reporting.BigQuery
     {
         internal static class Body
         {
-            internal const string IgnoreUnknowValues = "ignoreUnknownValues";
+            internal const string IgnoreUnknownValues = "ignoreUnknownValues";
             internal const string SkipInvalidRows = "skipInvalidRows";
         }
     }
