@@ -43,7 +43,7 @@ namespace Go.Installer.Supervisor.Core
 			// let the install go ahead.
 			migration.Error += (sender, args) => {
 				var error = args.GetException();
-				sentryClient.Send("error", error.Message, error);
+				sentryClient.Send(SentryLevel.Error, error.Message, error);
 			};
 
 			try
@@ -52,7 +52,7 @@ namespace Go.Installer.Supervisor.Core
 				// Rollback after the catch blocks.
 				migration.Migrate();
 
-				sentryClient.Send("info", InfoMessage(sentryProvider, "Supervisor started!"));
+				sentryClient.Send(SentryLevel.Info, InfoMessage(sentryProvider, "Supervisor started!"));
 				Log.Info(string.Concat("Device user ID: ", dependencies.UUID));
 				Log.Info(string.Concat("OS Version....: ", dependencies.OSVersion));
 
@@ -66,7 +66,7 @@ namespace Go.Installer.Supervisor.Core
 				var exitCode = InstallRps(installer);
 				var result = new InstallationResult(exitCode);
 
-				sentryClient.Send("info", InfoMessage(sentryProvider, result.Description), exitCode);
+				sentryClient.Send(SentryLevel.Info, InfoMessage(sentryProvider, result.Description), exitCode);
 
 				// Logs are read before the result is checked. Every outcome reports their time spans,
 				// but only the error path sends them to Sentry.
@@ -86,7 +86,7 @@ namespace Go.Installer.Supervisor.Core
                     string cacheMigrated = migration.CacheMigrated ? "[x]" : "[ ]";
                     string storageMigrated = migration.StorageMigrated ? "[x]" : "[ ]";
                     string goWinUninstalled = migration.GoWinUninstalled ? "[x]" : "[ ]";
-                    sentryClient.Send("info", InfoMessage(sentryProvider, installType + ": Cache " + cacheMigrated + " | Storage " + storageMigrated + " | Uninstall " + goWinUninstalled));
+                    sentryClient.Send(SentryLevel.Info, InfoMessage(sentryProvider, installType + ": Cache " + cacheMigrated + " | Storage " + storageMigrated + " | Uninstall " + goWinUninstalled));
 					return;
 				}
 				
@@ -101,7 +101,7 @@ namespace Go.Installer.Supervisor.Core
             }
             catch (Exception e)
 			{
-				sentryClient.Send("error", e.Message, e);
+				sentryClient.Send(SentryLevel.Error, e.Message, e);
 				Log.Error(e.Message, e);
 				ShowErrorMessage(e);
 			}
@@ -172,7 +172,7 @@ namespace Go.Installer.Supervisor.Core
 			foreach (var subMessage in e.ValidationResult)
 			{
 				Log.Warn(subMessage);
-				sentryClient.Send("warning", subMessage);
+				sentryClient.Send(SentryLevel.Warning, subMessage);
 				message.AppendLine("- " + subMessage);
 			}
 

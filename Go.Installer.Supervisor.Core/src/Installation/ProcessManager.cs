@@ -36,7 +36,7 @@ namespace Go.Installer.Supervisor.Core.Installation
                 {
                     var error = new ProcessManagerException("Could not close the process '" + name + "'.", e);
                     Log.Error(error.Message, error);
-                    sentryClient.Send("error", error.Message, error);
+                    sentryClient.Send(SentryLevel.Error, error.Message, error);
                 }
             }
         }

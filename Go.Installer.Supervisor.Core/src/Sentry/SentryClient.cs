@@ -69,7 +69,7 @@ namespace Go.Installer.Supervisor.Core.Sentry
 		/// </summary>
 		public void SendError(IDictionary<string, IList<string>> content)
 		{
-			var builder = GetMessageBuilder("error");
+			var builder = GetMessageBuilder(SentryLevel.Error);
 			var errorCodes = new List<ErrorCode>();
 			foreach (var log in content)
 			{

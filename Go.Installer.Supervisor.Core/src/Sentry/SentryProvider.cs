@@ -57,17 +57,17 @@ namespace Go.Installer.Supervisor.Core.Sentry
 			{
 				if (IsInstalled(applicationName))
 				{
-					return "update";
+					return SentryInstallationAction.Update;
 				}
 			}
-			return "install";
+			return SentryInstallationAction.Install;
 		}
 
 		private string GetInstallationTypeDescription()
 		{
 			return Dependencies.IsOfflineInstallation()
-				? "offline"
-				: "online";
+				? SentryInstallationType.Offline
+				: SentryInstallationType.Online;
 		}
 
 		private bool IsInstalled(string applicationName)

@@ -12,19 +12,19 @@ namespace Go.Installer.Supervisor.Core.Sentry.Message
 
         public BreadcrumbBuilder Timestamp(long value)
         {
-            json.Add(new JProperty("timestamp", value));
+            json.Add(new JProperty(SentryConstants.Breadcrumbs.Timestamp, value));
             return this;
         }
 
         public BreadcrumbBuilder Category(string value)
         {
-            json.Add(new JProperty("category", value));
+            json.Add(new JProperty(SentryConstants.Breadcrumbs.Category, value));
             return this;
         }
 
         public BreadcrumbBuilder Message(string message)
         {
-            json.Add(new JProperty("message", message));
+            json.Add(new JProperty(SentryConstants.Breadcrumbs.Message, message));
             return this;
         }
 

@@ -16,12 +16,12 @@ namespace Go.Installer.Supervisor.Core.Sentry.Message
 
 		public ExceptionBuilder Type(string value)
 		{
-			return Append("type", value);
+			return Append(SentryConstants.ExceptionInterface.Type, value);
 		}
 
 		public ExceptionBuilder Value(string value)
 		{
-			return Append("value", value);
+			return Append(SentryConstants.ExceptionInterface.Value, value);
 		}
 
 		private ExceptionBuilder Append(string prop, object value)

@@ -24,58 +24,58 @@ namespace Go.Installer.Supervisor.Core.Sentry.Message
 		{
 			if (tags.Count > 0)
 			{
-				Append("tags", tags);
+				Append(SentryConstants.Tags.Prop, tags);
 			}
 			if (breadcrumbs.Count > 0)
 			{
-				JObject breadcrumbsSection = new JObject(new JProperty("values", breadcrumbs));
-				Append("breadcrumbs", breadcrumbsSection);
+				JObject breadcrumbsSection = new JObject(new JProperty(SentryConstants.Breadcrumbs.Values, breadcrumbs));
+				Append(SentryConstants.Breadcrumbs.Prop, breadcrumbsSection);
 			}
 
-			Append("exception", exceptions);
-			Append("extra", extras);
+			Append(SentryConstants.ExceptionInterface.Prop, exceptions);
+			Append(SentryConstants.Extra, extras);
 
 			return json.ToString();
 		}
 
 		public MessageBuilder EventId(string value)
 		{
-			return Append("event_id", value);
+			return Append(SentryConstants.EventId, value);
 		}
 
 		public MessageBuilder Timestamp(long value)
 		{
-			return Append("timestamp", value);
+			return Append(SentryConstants.Timestamp, value);
 		}
 
 		public MessageBuilder Level(string value)
 		{
-			return Append("level", value);
+			return Append(SentryConstants.Level, value);
 		}
 
 		public MessageBuilder AddUser(UserBuilder value)
 		{
-			return Append("user", value.Json());
+			return Append(SentryConstants.User.Prop, value.Json());
 		}
 
 		public MessageBuilder Logger(string value)
 		{
-			return Append("logger", value);
+			return Append(SentryConstants.Logger, value);
 		}
 
 		public MessageBuilder Release(string value)
 		{
-			return Append("release", value);
+			return Append(SentryConstants.Release, value);
 		}
 
 		public MessageBuilder Culprit(string value)
 		{
-			return Append("culprit", value);
+			return Append(SentryConstants.Culprit, value);
 		}
 
 		public MessageBuilder Message(string value)
 		{
-			return Append("message", value);
+			return Append(SentryConstants.Message, value);
 		}
 
 		public MessageBuilder AddException(ExceptionBuilder value)

@@ -11,42 +11,42 @@ namespace Go.Installer.Supervisor.Core.Sentry.Message
 
 		public TagsBuilder CodeExit(int value)
 		{
-			return Append("code_exit", value);
+			return Append(SentryConstants.Tags.CodeExit, value);
 		}
 
 		public TagsBuilder UUID(string value)
 		{
-			return Append("uuid", value);
+			return Append(SentryConstants.Tags.UUID, value);
 		}
 
 		public TagsBuilder Country(string value)
 		{
-			return Append("country", value);
+			return Append(SentryConstants.Tags.Country, value);
 		}
 
 		public TagsBuilder TimeZone(string value)
 		{
-			return Append("time_zone", value);
+			return Append(SentryConstants.Tags.TimeZone, value);
 		}
 
 		public TagsBuilder InstallationAction(string value)
 		{
-			return Append("installation_action", value);
+			return Append(SentryConstants.Tags.InstallationAction, value);
 		}
 
 		public TagsBuilder InstallationType(string value)
 		{
-			return Append("installation_type", value);
+			return Append(SentryConstants.Tags.InstallationType, value);
 		}
 
 		public TagsBuilder OSVersion(string value)
 		{
-			return Append("os_version", value);
+			return Append(SentryConstants.Tags.OSVersion, value);
 		}
 
 		private TagsBuilder Append(string prop, object value)
 		{
-			var val = JToken.FromObject(value ?? "None");
+			var val = JToken.FromObject(value ?? SentryConstants.Empty);
 			// Each tag becomes a two-item array, e.g. ["code_exit", 1602].
 			var tag = JToken.FromObject(new JToken[] { prop, val });
 			Tags.Add(tag);

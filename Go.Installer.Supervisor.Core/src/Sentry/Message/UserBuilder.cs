@@ -11,7 +11,7 @@ namespace Go.Installer.Supervisor.Core.Sentry.Message
 
         public UserBuilder Id(string value)
         {
-            json.Add(new JProperty("id", value));
+            json.Add(new JProperty(SentryConstants.User.Id, value));
             return this;
         }
 
