@@ -29,7 +29,7 @@ namespace Go.Installer.Supervisor.Core
 		{
 			Log.Info("Installation start");
 
-			var dependencies = new Installation.WinDependencies(new SystemInformation.SystemInformationProvider(new WMIQuerier()));
+			var dependencies = new WinDependencies(new SystemInformation.SystemInformationProvider(new WMIQuerier()));
 
 			var installerProvider = GetInstallerProvider(dependencies);
 			var sentryProvider = GetSentryProvider(dependencies);
@@ -112,7 +112,7 @@ namespace Go.Installer.Supervisor.Core
 			Log.Info("Installation finish");
 		}
 		
-		private static void ValidateSystemRequirements(Installation.WinDependencies dependencies)
+		private static void ValidateSystemRequirements(WinDependencies dependencies)
 		{
 			var validator = new RequirementsValidator(GetSystemRequirements(dependencies));
 			if (!validator.IsValid)
@@ -162,7 +162,7 @@ namespace Go.Installer.Supervisor.Core
 			return sentryProvider.InstallationAction.ToUpper() + ": " + message;
 		}
 
-		private static void OnSystemRequirementsException(Sentry.SentryClient sentryClient, SystemRequirementsException e)
+		private static void OnSystemRequirementsException(SentryClient sentryClient, SystemRequirementsException e)
 		{
 			Log.Warn(e.Message, e);
 
@@ -202,7 +202,7 @@ namespace Go.Installer.Supervisor.Core
 			});
 		}
 
-		private static ISentryProvider GetSentryProvider(Sentry.ISentryExternalDependencies dependencies)
+		private static ISentryProvider GetSentryProvider(ISentryExternalDependencies dependencies)
 		{
 			return Factory.NewSentryProvider(dependencies);
 		}

@@ -2,6 +2,7 @@ using Go.Installer.Supervisor.Reporting.BigQuery;
 using Go.Installer.Supervisor.Reporting.Builders;
 using Go.Installer.Supervisor.Reporting.Enums;
 using Go.Installer.Supervisor.Reporting.Models;
+using Go.Installer.Supervisor.Reporting.Providers.BigQueryProjectServiceAccount;
 using log4net;
 using System;
 using System.Collections.Generic;
@@ -118,7 +119,7 @@ namespace Go.Installer.Supervisor.Reporting
         {
             // The factory always returns the production account, so every send goes to the
             // production project.
-            var client = new BigQueryClient(Providers.BigQueryProjectServiceAccount.BigQueryProjectServiceAccountProviderFactory.GetInstance());
+            var client = new BigQueryClient(BigQueryProjectServiceAccountProviderFactory.GetInstance());
             const string dataset = "installer";
             const string table = "time_span_event";
             client.InsertAll(dataset, table, payloadJson);

@@ -1,6 +1,9 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Security.AccessControl;
+using System.Security.Principal;
+using System.Threading;
 
 using SystemInformation.WMI;
 using SystemInformation.WMI.Models;
@@ -169,9 +172,9 @@ namespace Go.Utils.System
         {
             // The rule grants Everyone (the world SID) full control. InheritOnly means it applies
             // to child files and subfolders, not to the folder itself.
-            global::System.Security.AccessControl.FileSystemAccessRule directoryRule = new global::System.Security.AccessControl.FileSystemAccessRule(new global::System.Security.Principal.SecurityIdentifier(global::System.Security.Principal.WellKnownSidType.WorldSid, null), global::System.Security.AccessControl.FileSystemRights.FullControl, global::System.Security.AccessControl.InheritanceFlags.ObjectInherit | global::System.Security.AccessControl.InheritanceFlags.ContainerInherit, global::System.Security.AccessControl.PropagationFlags.InheritOnly, global::System.Security.AccessControl.AccessControlType.Allow);
-            global::System.IO.DirectoryInfo directory = new global::System.IO.DirectoryInfo(folder);
-            global::System.Security.AccessControl.DirectorySecurity directorySecurity = directory.GetAccessControl();
+            FileSystemAccessRule directoryRule = new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.FullControl, InheritanceFlags.ObjectInherit | InheritanceFlags.ContainerInherit, PropagationFlags.InheritOnly, AccessControlType.Allow);
+            DirectoryInfo directory = new DirectoryInfo(folder);
+            DirectorySecurity directorySecurity = directory.GetAccessControl();
             // AddAccessRule merges into the existing ACL rather than replacing it. The change
             // takes effect only once SetAccessControl writes it back.
             directorySecurity.AddAccessRule(directoryRule);
@@ -415,7 +418,7 @@ namespace Go.Utils.Dispatchers
 
                     if (timeout > 0)
                     {
-                        global::System.Threading.Thread.Sleep(timeout);
+                        Thread.Sleep(timeout);
                     }
 
                     continue;
@@ -433,10 +436,10 @@ namespace Go.Utils.Dispatchers
 
             // The value from the last successful attempt is captured through the closure. If every
             // attempt throws, the exception propagates and nothing is returned.
-            Execute(new FuncUtils.Action(() =>
+            Execute(() =>
             {
                 result = func.Invoke();
-            }));
+            });
 
             return result;
         }

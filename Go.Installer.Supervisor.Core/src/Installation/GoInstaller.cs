@@ -8,8 +8,6 @@ namespace Go.Installer.Supervisor.Core.Installation
 {
     public class GoInstaller : IInstaller
     {
-        private const int DateTimeLength = 14;
-
         private DateTime? lastExecution;
 
         public GoInstaller(IInstallerProvider provider)

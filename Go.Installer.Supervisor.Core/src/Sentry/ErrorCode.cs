@@ -86,13 +86,12 @@ namespace Go.Installer.Supervisor.Core.Sentry
 
 		public override string ToString()
 		{
-			var value = Value;
-			if (ErrorCodes.ErrorMessageByCode.TryGetValue(value, out var message))
+			if (ErrorCodes.ErrorMessageByCode.TryGetValue(Value, out var message))
 			{
-				return value + " (" + message + ")";
+				return Value + " (" + message + ")";
 			}
 
-			return value;
+			return Value;
 		}
 	}
 }

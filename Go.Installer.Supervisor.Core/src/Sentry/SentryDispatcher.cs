@@ -73,7 +73,7 @@ namespace Go.Installer.Supervisor.Core.Sentry
 			return new PolicyDispatcher()
 				.Retry(3)
 				.WaitBeforeRetry(TimeSpan.FromMilliseconds(250))
-				.Execute<string>(new Go.Utils.FuncUtils.Func<string>(() =>
+				.Execute(() =>
 				{
 					using (var client = new WebClient())
 					{
@@ -87,7 +87,7 @@ namespace Go.Installer.Supervisor.Core.Sentry
 							
 						return client.UploadString(address, message);
 					}
-				}));
+				});
 		}
 	}
 }

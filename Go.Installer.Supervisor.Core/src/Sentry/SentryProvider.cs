@@ -10,6 +10,7 @@ namespace Go.Installer.Supervisor.Core.Sentry
 	public abstract class SentryProvider : ISentryProvider
 	{
 		private const int UserIdSize = 12;
+		private const string UserIdAlphabet = "abcdefghijklmnopqrstuvwxyz0123456789";
 		private string userId;
 
 		public SentryProvider(ISentryExternalDependencies dependencies)
@@ -100,8 +101,7 @@ namespace Go.Installer.Supervisor.Core.Sentry
 			var stringBuilder = new StringBuilder();
 			for (var index = 0; index < UserIdSize; ++index)
 			{
-				stringBuilder.Append("abcdefghijklmnopqrstuvwxyz0123456789"[random.Next("abcdefghijklmnopqrstuvwxyz0123456789"
-					.Length)]);
+				stringBuilder.Append(UserIdAlphabet[random.Next(UserIdAlphabet.Length)]);
 			}
 			return stringBuilder.ToString();
 		}

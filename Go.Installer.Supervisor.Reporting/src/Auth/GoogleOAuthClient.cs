@@ -21,7 +21,7 @@ namespace Go.Installer.Supervisor.Reporting.Auth
         /// </summary>
         internal string GetAccessToken(string rsa256Jwt)
         {
-            var responseJson = (string)null;
+            string responseJson = null;
 
             new PolicyDispatcher()
             .Retry(3)

@@ -3,6 +3,7 @@ using System.Configuration;
 using System.Net;
 using Go.Installer.Supervisor.Reporting.Auth;
 using Go.Installer.Supervisor.Reporting.Models;
+using Go.Installer.Supervisor.Reporting.Providers.BigQueryProjectServiceAccount;
 using Go.Utils.Dispatchers;
 using Go.Utils.Extensions;
 
@@ -22,11 +23,11 @@ namespace Go.Installer.Supervisor.Reporting.BigQuery
 
         private GoogleOAuthClient OAuthClient { get; set; }
         private Rsa256JwtGenerator JwtGenerator { get; set; }
-        private Providers.BigQueryProjectServiceAccount.BigQueryProjectServiceAccountProvider Provider { get; set; }
+        private BigQueryProjectServiceAccountProvider Provider { get; set; }
 
         private string ProjectId { get { return Provider.ProjectId; } }
 
-        internal BigQueryClient(Providers.BigQueryProjectServiceAccount.BigQueryProjectServiceAccountProvider provider)
+        internal BigQueryClient(BigQueryProjectServiceAccountProvider provider)
         {
             OAuthClient = new GoogleOAuthClient();
             JwtGenerator = new Rsa256JwtGenerator();

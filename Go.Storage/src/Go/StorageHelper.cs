@@ -1,6 +1,5 @@
 using System.IO;
 using Go.Utils.System;
-using Directory = System.IO.Directory;
 
 namespace Go
 {

@@ -1,5 +1,4 @@
 using log4net;
-using Go.Storage.Helpers;
 
 namespace Go.Storage.Repositories
 {

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Concurrent;
 
 namespace Go.Installer.Supervisor.Reporting.Providers.BigQueryProjectServiceAccount
 {
